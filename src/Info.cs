@@ -10,8 +10,7 @@ public class Topic
     public string TName;
     public string[] Model;
 }
-[System.Serializable]
-public class Standard
+public partial class Standard
 {
     public string Name;
     public Topic[] Topics;

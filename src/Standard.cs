@@ -4,7 +4,7 @@ using System;
 /// Serializable with public fields so JsonUtility can fill them; names must match the JSON keys.
 /// </summary>
 [Serializable]
-public class Standard
+public partial class Standard
 {
     public string ID;
     public SubjectsList[] Subject;

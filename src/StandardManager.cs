@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
-using ARLocation;
-using Crosstales.FB;
 
 /// <summary>
 /// Holds the chosen grade, subject, topic and model indices; each click fills the next list from
