@@ -25,6 +25,7 @@ namespace StandIn
         /// The objects of the loaded scene, in the order they were made.
         /// </summary>
         public static IReadOnlyList<GameObject> Objects => scene;
+        public static IReadOnlyList<string> SceneNames => sceneNames;
 
         public static void RegisterScene(string name, Action build)
         {
