@@ -58,7 +58,6 @@ namespace UnityEngine
     public enum ScreenOrientation
     {
         Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
         LandscapeRight = 4
     }
@@ -87,8 +86,7 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
@@ -161,11 +159,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, name = texture.name };
+            return new Sprite { name = texture.name };
         }
     }
 
@@ -174,17 +170,13 @@ namespace UnityEngine
     /// </summary>
     public class WebCamTexture : Texture
     {
-        public bool isPlaying;
-
         public void Play()
         {
-            isPlaying = true;
             Console.WriteLine("Device camera: playing");
         }
 
         public void Stop()
         {
-            isPlaying = false;
             Console.WriteLine("Device camera: stopped");
         }
     }

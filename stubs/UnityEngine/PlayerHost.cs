@@ -86,7 +86,7 @@ namespace StandIn
         /// Start once, then Update, then coroutines; at the end destroyed objects go, then a requested
         /// scene loads.
         /// </summary>
-        public static void Frame()
+        private static void Frame()
         {
             List<Action> now = later.ToList();
             later.Clear();
