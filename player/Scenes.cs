@@ -72,14 +72,20 @@ public static partial class Player
         return go;
     }
 
-    static Transform ScrollView(string name, Transform parent)
+    /// <summary>
+    /// One of MenuManager's list panels: its scroll view, with a grid, and its back button.
+    /// </summary>
+    static GameObject ListPanel(MenuManager menu, string list, Transform parent, out Transform scrollView)
     {
-        GameObject go = Ui(name, parent);
-        ((RectTransform)go.transform).sizeDelta = new Vector2(1000, 1000);
-        go.transform.position = new Vector3(540, 1000, 0);
-        go.AddComponent<FlexibleGridLayout>();
-        go.AddComponent<ResponsiveGrid>();
-        return go.transform;
+        GameObject panel = Ui("MenuManager." + list + "Panel", parent, false);
+        GameObject view = Ui("MenuManager." + list + "ScrollView", panel.transform);
+        ((RectTransform)view.transform).sizeDelta = new Vector2(1000, 1000);
+        view.transform.position = new Vector3(540, 1000, 0);
+        view.AddComponent<FlexibleGridLayout>();
+        view.AddComponent<ResponsiveGrid>();
+        scrollView = view.transform;
+        Handler(menu, list + "PanelBackButtonClicked", panel.transform, "Back");
+        return panel;
     }
 
     /// <summary>
@@ -127,18 +133,10 @@ public static partial class Player
         menu.MainPanel = Ui("MenuManager.MainPanel", canvas);
         Transform main = menu.MainPanel.transform;
         Handler(signin, "StartLogout", main, "Log out");
-        menu.StandardPanel = Ui("MenuManager.StandardPanel", main, false);
-        menu.StandardScrollView = ScrollView("MenuManager.StandardScrollView", menu.StandardPanel.transform);
-        Handler(menu, "StandardPanelBackButtonClicked", menu.StandardPanel.transform, "Back");
-        menu.SubjectPanel = Ui("MenuManager.SubjectPanel", main, false);
-        menu.SubjectScrollView = ScrollView("MenuManager.SubjectScrollView", menu.SubjectPanel.transform);
-        Handler(menu, "SubjectPanelBackButtonClicked", menu.SubjectPanel.transform, "Back");
-        menu.TopicsPanel = Ui("MenuManager.TopicsPanel", main, false);
-        menu.TopicsScrollView = ScrollView("MenuManager.TopicsScrollView", menu.TopicsPanel.transform);
-        Handler(menu, "TopicsPanelBackButtonClicked", menu.TopicsPanel.transform, "Back");
-        menu.ModelPanel = Ui("MenuManager.ModelPanel", canvas, false);
-        menu.ModelScrollView = ScrollView("MenuManager.ModelScrollView", menu.ModelPanel.transform);
-        Handler(menu, "ModelPanelBackButtonClicked", menu.ModelPanel.transform, "Back");
+        menu.StandardPanel = ListPanel(menu, "Standard", main, out menu.StandardScrollView);
+        menu.SubjectPanel = ListPanel(menu, "Subject", main, out menu.SubjectScrollView);
+        menu.TopicsPanel = ListPanel(menu, "Topics", main, out menu.TopicsScrollView);
+        menu.ModelPanel = ListPanel(menu, "Model", canvas, out menu.ModelScrollView);
         menu.ModelUpdatePanel = Ui("MenuManager.ModelUpdatePanel", canvas, false);
         Handlers(placement, menu.ModelUpdatePanel.transform, "HeightUp", "HeightDown", "ScaleUp", "ScaleDown", "rotateNow", "rotateOther", "rotateUp", "rotateDown", "LandscapeToggle");
         // The same back button, shown while a model is placed; it closes this panel too.
