@@ -6,17 +6,24 @@ using UnityEngine.SceneManagement;
 public class DownloadManager : MonoBehaviour
 {
     private string url;
+    // Static, so the dev URL outlives the scene reload that SetDev starts.
+    private static string devUrl;
 
     public void SetDev(){
-        url = "https://brilevio.example/api/models-config/curriculum/DEV";
+        devUrl = "https://brilevio.example/api/models-config/curriculum/DEV";
         // Reloads the active scene by build index, so every scene object runs Start again.
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }    
 
     public IEnumerator LoadDataFromServer()
     {
-        // Any stored value other than exactly "yes" selects the full models config endpoint.
-        if (PlayerPrefs.GetString("DemoMode") != "yes")
+        // Once SetDev has run, the dev curriculum is loaded; otherwise any stored value other than
+        // exactly "yes" selects the full models config endpoint.
+        if (devUrl != null)
+        {
+            url = devUrl;
+        }
+        else if (PlayerPrefs.GetString("DemoMode") != "yes")
         {
             url = "https://brilevio.example/api/models-config";
         }

@@ -86,7 +86,7 @@ public class LoginManager : MonoBehaviour
     
     IEnumerator LoginInitiate()
     {
-        // The loading overlay is hidden again on either failure so the user can retry.
+        // The loading overlay is hidden again whatever the answer, so after a failure the user can retry.
         loadingUI.SetActive(true);
         WWWForm form = new WWWForm();
         form.AddField("username", username.text);
@@ -119,6 +119,7 @@ public class LoginManager : MonoBehaviour
                 {
                     StartCoroutine(FindObjectOfType<DownloadManager>().LoadDataFromServer());
                 }
+                loadingUI.SetActive(false);
                 loginUI.SetActive(false);
             }
         }

@@ -29,5 +29,6 @@ public class NewContentText : MonoBehaviour
 
             contentText.text = www.downloadHandler.text;
         }
+        www.Dispose();
     }
 }

@@ -113,8 +113,8 @@ public class SigninManager : MonoBehaviour
 
             if (www.isNetworkError || www.isHttpError)
             {
-                ProLoginUI.SetActive(false);
-                ProLoggedOutUI.SetActive(false);
+                ProLoginUI.SetActive(true);
+                ProLoggedOutUI.SetActive(true);
             }
             else
             {
@@ -181,6 +181,7 @@ public class SigninManager : MonoBehaviour
                 {
                     StartCoroutine(FindObjectOfType<DownloadManager>().LoadDataFromServer());
                 }
+                LoadingUI.SetActive(false);
                  ProLoginUI.SetActive(false);
                 waterMark.SetActive(false);
                 recordButton.SetActive(true);

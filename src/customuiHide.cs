@@ -10,8 +10,7 @@ public class customuiHide : MonoBehaviour {
     }
 
     public void customUIhide() {
-        // Under an inactive parent this check fails, so the panel stays set active.
-        if (CustomUIPanel.activeInHierarchy) {
+        if (CustomUIPanel.activeSelf) {
             CustomUIPanel.SetActive(false);
         }
     }

@@ -85,7 +85,7 @@ public class CustomImageSceneTests : AppTest
         Assert.That(Shown("LoginManager.loadingUI"), Is.False);
         ServerAt(Harness.Port);
         Do("type LoginManager.password chalk-2026", "click LoginManager.StartLogin");
-        Assert.That(Shown("LoginManager.loginUI") || PlayerPrefs.GetString("savedtoken") == "", Is.False);
+        Assert.That(Shown("LoginManager.loginUI") || Shown("LoginManager.loadingUI") || PlayerPrefs.GetString("savedtoken") == "", Is.False);
         Player.Start("CustomImageWindows");
         Do("click LoginManager.AuthenticationCheck");
         Assert.That(Shown("LoginManager.loginUI"), Is.False);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using NUnit.Framework;
 using StandIn;
 using TMPro;
@@ -48,6 +49,8 @@ public abstract class AppTest
     public void Reset()
     {
         ServerAt(Harness.Port);
+        // Each test is a fresh launch of the app, which starts with no dev URL.
+        typeof(DownloadManager).GetField("devUrl", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetString("firstTime", "yes");
         PlayerPrefs.Save();

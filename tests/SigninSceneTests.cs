@@ -30,6 +30,11 @@ public class SigninSceneTests : AppTest
         Do("click Sign in");
         Assert.That(Text("SigninManager.errorText"), Is.EqualTo("No Internet Connection"));
         Assert.That(Shown("MenuManager.LoadingPanel") || PlayerPrefs.HasKey("savedtoken"), Is.False);
+        // A sign-in that works hides it too, even in a scene with no curriculum download.
+        ServerAt(Harness.Port);
+        Object.Destroy(Find("DownloadManager"));
+        Do("type SigninManager.password chalk-2026", "click Sign in");
+        Assert.That(Shown("MenuManager.LoadingPanel") || Shown("SigninManager.ProLoginUI"), Is.False);
     }
 
     [Test]
@@ -62,6 +67,11 @@ public class SigninSceneTests : AppTest
         Assert.That(output.ToString(), Does.Contain("POST /api/logout/ 200"));
         Assert.That(Shown("SigninManager.ProLoginUI"));
         Assert.That(PlayerPrefs.HasKey("savedtoken"), Is.False);
+        // With the server out of reach the token is cleared all the same, and the login shows.
+        SignIn();
+        ServerAt(Harness.ClosedPort);
+        Do("click Log out");
+        Assert.That(Shown("SigninManager.ProLoginUI") && !PlayerPrefs.HasKey("savedtoken"));
     }
 
     [Test]
@@ -216,6 +226,8 @@ public class SigninSceneTests : AppTest
         Do("type DevMode.devPassword DEV_PASSWORD_PLACEHOLDER", "click DevMode.devButtonClick");
         Assert.That(Shown("DevMode.devPanel"), Is.False);
         Assert.That(Shown("DevMode.devPanelOpen"));
+        Do("type SigninManager.username teacher", "type SigninManager.password chalk-2026", "click Sign in");
+        Assert.That(List("MenuManager.StandardScrollView"), Is.EqualTo(new[] { "Grade 8 (dev)" }));
     }
 
     [Test]

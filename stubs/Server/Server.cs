@@ -101,7 +101,9 @@ public static class Server
                 // The trial check stays in force: the stand-in always answers that the trial is over.
                 return demoTokens.TryGetValue(token, out string name) ? (200, Json(new { name, trialExpired = true })) : (401, "");
             case "GET /api/models-config":
-                return signInTokens.ContainsKey(token) ? (200, File.ReadAllText(Path.Combine(data, "curriculum.json"))) : (401, "");
+            case "GET /api/models-config/curriculum/DEV":
+                string curriculum = route.EndsWith("/DEV") ? "curriculum-dev.json" : "curriculum.json";
+                return signInTokens.ContainsKey(token) ? (200, File.ReadAllText(Path.Combine(data, curriculum))) : (401, "");
             case "GET /demo/models":
                 return demoTokens.ContainsKey(token) ? (200, File.ReadAllText(Path.Combine(data, "demo.json"))) : (401, "");
             case "GET /models/newcontent.txt":
