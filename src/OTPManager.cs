@@ -173,10 +173,10 @@ public class OTPManager : MonoBehaviour
             else
             {
 
-                string JsoN = www.downloadHandler.text;
+                string jsonData = www.downloadHandler.text;
                 demotokenClass TokenData = new demotokenClass();
 
-                TokenData = JsonUtility.FromJson<demotokenClass>(JsoN);
+                TokenData = JsonUtility.FromJson<demotokenClass>(jsonData);
 
                 Debug.Log("OTP Correct! Registration Complete.");
                 // Both the token and the demo flag are saved, so DemoAuthCheck runs on the next
